@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace BrataNex
+{
+    public class DynamicClassProperty
+    {
+        private const string ATTRIBUTES = "#ATTRIBUTES#";
+        private const string PROPERTYTYPE = "#PROPERTYTYPE#";
+        private const string PROPERTYNAME = "#PROPERTYNAME#";
+
+        public string Name { get; set; }
+
+        public Type Type { get; set; }
+
+        public bool Nullable { get; set; }
+
+        public List<DynamicClassAttribute> Attributes { get; private set; }
+
+        public DynamicClassProperty()
+        {
+            Attributes = new List<DynamicClassAttribute>();
+        }
+
+        /// <summary>
+        /// 获取成员代码
+        /// </summary>
+        /// <returns></returns>
+        public override string ToString()
+        {
+            StringBuilder buldAttributeString = new StringBuilder();
+            foreach (var item in Attributes)
+            {
+                buldAttributeString.Append(item.ToString());
+            }
+
+            if (Nullable && Type.IsValueType)
+                return Properties.Resources.PropertyTemplate
+                                           .Replace(ATTRIBUTES, buldAttributeString.ToString())
+                                           .Replace(PROPERTYTYPE, string.Format("System.Nullable<{0}>", Type.FullName))
+                                           .Replace(PROPERTYNAME, Name);
+
+            return Properties.Resources.PropertyTemplate
+                                       .Replace(ATTRIBUTES, buldAttributeString.ToString())
+                                       .Replace(PROPERTYTYPE, Type.FullName)
+                                       .Replace(PROPERTYNAME, Name);
+
+        }
+
+    }
+}
