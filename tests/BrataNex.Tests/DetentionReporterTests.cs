@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using System.Threading;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace BrataNex.Tests
 {
     public class DetentionReporterTests
@@ -10,16 +12,19 @@ namespace BrataNex.Tests
         public void EachSetRestartsTheDelayAndOnlyTheLastValueIsReported()
         {
             List<object> values = new List<object>();
-            using (DetentionReporter reporter = DetentionReporter.Create(e => { lock (values) values.Add(e.Value); }, 300, 300))
+            using (ManualResetEvent fired = new ManualResetEvent(false))
+            using (DetentionReporter reporter = DetentionReporter.Create(e => { lock (values) values.Add(e.Value); fired.Set(); }, 400, 400))
             {
                 reporter.Set(1);
-                Thread.Sleep(100);
+                Thread.Sleep(250);
                 reporter.Set(2);
-                Thread.Sleep(100);
+                Thread.Sleep(250);
                 reporter.Set(3);
-                Thread.Sleep(900);
+                Assert.True(fired.WaitOne(5000));
+                Thread.Sleep(600);
+                lock (values)
+                    Assert.Equal(new object[] { 3 }, values);
             }
-            Assert.Equal(new object[] { 3 }, values);
         }
 
         [Fact]

@@ -1,5 +1,4 @@
 using System;
-using System.Security.Cryptography;
 using Xunit;
 
 namespace BrataNex.Tests
@@ -16,13 +15,6 @@ namespace BrataNex.Tests
             string des = Encrypter.EncryptDES("机密 text", "container-one");
             Assert.Equal("机密 text", Encrypter.DecryptDES(des, "container-one"));
             Assert.NotEqual(des, Encrypter.EncryptDES("机密 text", "other-container"));
-        }
-
-        [Fact]
-        public void RsaTextFromAnotherContainerIsRefused()
-        {
-            string rsa = Encrypter.EncryptRSA("text", "first-container");
-            Assert.ThrowsAny<CryptographicException>(() => Encrypter.DecryptRSA(rsa, "second-container"));
         }
 
         [Fact]

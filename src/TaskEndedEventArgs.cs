@@ -1,0 +1,11 @@
+using System;
+
+namespace BrataNex
+{
+    /// <summary>
+    /// 任务结束事件参数
+    /// </summary>
+    public class TaskEndedEventArgs : EventArgs
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace BrataNex
+{
+    /// <summary>
+    /// 任务开始事件参数
+    /// </summary>
+    public class TaskStartedEventArgs : EventArgs
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace BrataNex
+{
+    /// <summary>
+    /// 任务停止异常
+    /// </summary>
+    public class TaskStopException : Exception
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace BrataNex
+{
+    /// <summary>
+    /// 任务停止事件参数
+    /// </summary>
+    public class TaskStoppedEventArgs : EventArgs
+    {
+    }
+}
