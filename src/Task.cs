@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.Text;
+using System.Threading;
 using System.Xml;
 using System.Xml.Schema;
 
@@ -115,7 +116,7 @@ namespace BrataNex
                 if (Stopped != null)
                     Stopped(this, new TaskStoppedEventArgs());
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is ThreadAbortException))
             {
                 ReportAlert(new TaskAlertEventArgs(eMessageGrade.Exception, ex.Message) { UserState = ex });
                 if (Terminated != null)

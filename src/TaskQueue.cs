@@ -12,8 +12,9 @@ namespace BrataNex
     {
         private readonly object objSync = new object();
         private readonly List<ITask> listTask = new List<ITask>();
+        private readonly AutoResetEvent signal = new AutoResetEvent(false);
         private int immediateCount; //队首立即执行的任务数
-        private bool isDisposed;
+        private volatile bool isDisposed;
 
         public TaskQueue()
         {
@@ -57,12 +58,8 @@ namespace BrataNex
         /// </summary>
         public virtual void Dispose()
         {
-            lock (objSync)
-            {
-                isDisposed = true;
-                listTask.Clear();
-                Monitor.Pulse(objSync);
-            }
+            isDisposed = true;
+            signal.Set();
         }
 
         private ITask CreateTask(Action<ITask> go, Action<TaskCompletedEventArgs> completed, Action<TaskTerminatedEventArgs> terminated,
@@ -97,27 +94,29 @@ namespace BrataNex
                     listTask.Insert(immediateCount++, task);
                 else
                     listTask.Add(task);
-                Monitor.Pulse(objSync);
             }
+            signal.Set();
         }
 
         private void Run()
         {
-            while (true)
+            while (!isDisposed)
             {
-                ITask task;
+                ITask task = null;
                 lock (objSync)
                 {
-                    while (listTask.Count == 0 && !isDisposed)
-                        Monitor.Wait(objSync);
-                    if (isDisposed)
-                        return;
-                    task = listTask[0];
-                    listTask.RemoveAt(0);
-                    if (immediateCount > 0)
-                        immediateCount--;
+                    if (listTask.Count > 0)
+                    {
+                        task = listTask[0];
+                        listTask.RemoveAt(0);
+                        if (immediateCount > 0)
+                            immediateCount--;
+                    }
                 }
-                task.Start(false);
+                if (task == null)
+                    signal.WaitOne();
+                else
+                    task.Start(false);
             }
         }
     }

@@ -74,6 +74,9 @@ namespace BrataNex.Example
             AppGlobalSettings.Current.SetValue("Greeting", "hello");
             Console.WriteLine("Setting Greeting: {0}, logs folder: {1}",
                 AppGlobalSettings.Current.TryGetValue<string>("Greeting", null), AppGlobalSettings.Current.GetLogsDirectoryName());
+
+            // Mono may hang at a plain return while the queue's thread still waits on the thread pool.
+            Environment.Exit(0);
         }
     }
 }
