@@ -99,7 +99,7 @@ namespace BrataNex
                 while (reader.MoveToContent() == XmlNodeType.Element)
                 {
                     string name = reader.LocalName;
-                    PropertyInfo property = GetProperties(obj.GetType()).FirstOrDefault(p => p.Name == name);
+                    PropertyInfo property = obj is IList ? null : GetProperties(obj.GetType()).FirstOrDefault(p => p.Name == name);
                     if (obj is IList)
                         ((IList)obj).Add(ReadElement(reader));
                     else if (property != null)
