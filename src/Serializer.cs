@@ -98,11 +98,14 @@ namespace BrataNex
             {
                 while (reader.MoveToContent() == XmlNodeType.Element)
                 {
-                    string name = reader.LocalName;
-                    PropertyInfo property = obj is IList ? null : GetProperties(obj.GetType()).FirstOrDefault(p => p.Name == name);
                     if (obj is IList)
+                    {
                         ((IList)obj).Add(ReadElement(reader));
-                    else if (property != null)
+                        continue;
+                    }
+                    string name = reader.LocalName;
+                    PropertyInfo property = GetProperties(obj.GetType()).FirstOrDefault(p => p.Name == name);
+                    if (property != null)
                         property.SetValue(obj, ReadElement(reader), null);
                     else
                         reader.Skip();
