@@ -96,6 +96,7 @@ namespace BrataNex
             reader.Read();
             if (!isEmpty)
             {
+                List<PropertyInfo> properties = GetProperties(obj.GetType()).ToList();
                 while (reader.MoveToContent() == XmlNodeType.Element)
                 {
                     if (obj is IList)
@@ -104,7 +105,7 @@ namespace BrataNex
                         continue;
                     }
                     string name = reader.LocalName;
-                    PropertyInfo property = GetProperties(obj.GetType()).FirstOrDefault(p => p.Name == name);
+                    PropertyInfo property = properties.FirstOrDefault(p => p.Name == name);
                     if (property != null)
                         property.SetValue(obj, ReadElement(reader), null);
                     else
