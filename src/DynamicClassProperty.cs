@@ -1,6 +1,8 @@
 using System;
+using System.CodeDom;
 using System.Collections.Generic;
 using System.Text;
+using Microsoft.CSharp;
 
 namespace BrataNex
 {
@@ -34,16 +36,17 @@ namespace BrataNex
             {
                 buldAttributeString.Append(item.ToString());
             }
+            string typeName = new CSharpCodeProvider().GetTypeOutput(new CodeTypeReference(Type));
 
             if (Nullable && Type.IsValueType)
                 return Properties.Resources.PropertyTemplate
                                            .Replace(ATTRIBUTES, buldAttributeString.ToString())
-                                           .Replace(PROPERTYTYPE, string.Format("System.Nullable<{0}>", Type.FullName))
+                                           .Replace(PROPERTYTYPE, string.Format("System.Nullable<{0}>", typeName))
                                            .Replace(PROPERTYNAME, Name);
 
             return Properties.Resources.PropertyTemplate
                                        .Replace(ATTRIBUTES, buldAttributeString.ToString())
-                                       .Replace(PROPERTYTYPE, Type.FullName)
+                                       .Replace(PROPERTYTYPE, typeName)
                                        .Replace(PROPERTYNAME, Name);
 
         }

@@ -88,11 +88,11 @@ namespace BrataNex
             using (CryptoStream cs = new CryptoStream(ms, des.CreateDecryptor(key, desIV), CryptoStreamMode.Read))
             using (StreamReader sr = new StreamReader(cs))
             {
-                string temp = sr.ReadLine();
+                string temp = sr.ReadToEnd();
                 sr.Close();
                 cs.Close();
                 ms.Close();
-                return temp;
+                return temp.Remove(temp.Length - (temp.EndsWith("\r\n") ? 2 : temp.EndsWith("\n") ? 1 : 0));
             }
         }
     }

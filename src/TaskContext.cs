@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq.Expressions;
@@ -341,7 +342,8 @@ namespace BrataNex
             CurrentUserState = null;
 
             // The task is reset only after the context's own state is cleared.
-            Task.Reset();
+            if (Task != null)
+                Task.Reset();
         }
 
         public virtual void Dispose()
@@ -538,16 +540,26 @@ namespace BrataNex
         /// <param name="writer">写入对象</param>
         public virtual void WriteXml(XmlWriter writer)
         {
-            // Each alert's UserState is set to null before writing and is not restored afterwards,
-            // so saving permanently drops that data from the live alerts.
+            // Each alert's UserState is set to null before writing and restored afterwards,
+            // so the saved alerts carry none and the live alerts keep theirs.
             lock (SynchronousObject)
             {
+                List<object> userStates = new List<object>();
                 foreach (TaskAlertEventArgs item in Alerts)
                 {
+                    userStates.Add(item.UserState);
                     item.UserState = null;
                 }
 
-                Serializer.Serialize(writer, this);
+                try
+                {
+                    Serializer.Serialize(writer, this);
+                }
+                finally
+                {
+                    for (int i = 0; i < userStates.Count; i++)
+                        Alerts[i].UserState = userStates[i];
+                }
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Xunit;
 
 namespace BrataNex.Tests
@@ -31,6 +32,8 @@ namespace BrataNex.Tests
                 new KeyValue<string, object>("Age", 7),
                 new KeyValue<string, object>("Nick", null),
                 new KeyValue<string, object>("Note", null),
+                new KeyValue<string, object>("Tags", new List<string> { "a" }),
+                new KeyValue<string, object>("Folder", Environment.SpecialFolder.Desktop),
             };
             KeyValueList<string, Type> nullTypes = new KeyValueList<string, Type> { new KeyValue<string, Type>("Nick", typeof(string)) };
 
@@ -42,6 +45,8 @@ namespace BrataNex.Tests
             Assert.Equal(7, type.GetProperty("Age").GetValue(instance, null));
             Assert.Equal(typeof(string), type.GetProperty("Nick").PropertyType);
             Assert.Equal(typeof(object), type.GetProperty("Note").PropertyType);
+            Assert.Equal(typeof(List<string>), type.GetProperty("Tags").PropertyType);
+            Assert.Equal(Environment.SpecialFolder.Desktop, type.GetProperty("Folder").GetValue(instance, null));
             Assert.Same(type, DynamicClassBuilder.BuildType(values, nullTypes));
         }
 

@@ -15,6 +15,7 @@ namespace BrataNex.Tests
             string des = Encrypter.EncryptDES("机密 text", "container-one");
             Assert.Equal("机密 text", Encrypter.DecryptDES(des, "container-one"));
             Assert.NotEqual(des, Encrypter.EncryptDES("机密 text", "other-container"));
+            Assert.Equal("第一行\n第二行\r\n", Encrypter.DecryptDES(Encrypter.EncryptDES("第一行\n第二行\r\n")));
         }
 
         [Fact]

@@ -201,6 +201,7 @@ namespace BrataNex.Tests
             Assert.True(loaded.HasCompleted && loaded.HasWarn && loaded.HasException);
             Assert.Equal(context.Alerts.Select(a => a.Grade + a.Message), loaded.Alerts.Select(a => a.Grade + a.Message));
             Assert.All(loaded.Alerts, a => Assert.Null(a.UserState));
+            Assert.NotNull(context.Alerts.Single(a => a.Grade == eMessageGrade.Exception).UserState);
             Assert.Equal(new[] { "a", "b" }, ((TaskGroup)loaded.Task).Select(t => t.Name));
         }
     }
