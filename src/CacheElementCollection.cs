@@ -4,7 +4,7 @@ namespace BrataNex
 {
 	public class CacheElementCollection : ConfigurationElementCollection
 	{
-		const string stringProvider = "cache";
+		const string stringCache = "cache";
 
 
 		public CacheElement this[int index]
@@ -23,7 +23,7 @@ namespace BrataNex
 
 		protected override string ElementName
 		{
-			get { return stringProvider; }
+			get { return stringCache; }
 		}
 
 		protected override ConfigurationElement CreateNewElement()

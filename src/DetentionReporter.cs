@@ -48,9 +48,9 @@ namespace BrataNex
         public static DetentionReporter Create(Action<DetentionElapsedEventArgs> method,
             double timeoutFirst, double timeout, bool repeat = false)
         {
-            var sr = new DetentionReporter { MillisecondsTimeout = timeout, MillisecondsTimeoutFirst = timeoutFirst, Repeat = repeat };
-            sr.Elapsed += (s, e) => { method(e); };
-            return sr;
+            var reporter = new DetentionReporter { MillisecondsTimeout = timeout, MillisecondsTimeoutFirst = timeoutFirst, Repeat = repeat };
+            reporter.Elapsed += (s, e) => { method(e); };
+            return reporter;
         }
 
         /// <summary>

@@ -14,7 +14,7 @@ namespace BrataNex
         /// <summary>
         /// 定义的程序集
         /// </summary>
-        private List<DynamicAssembly> listTypes = new List<DynamicAssembly>();
+        private List<DynamicAssembly> listAssemblies = new List<DynamicAssembly>();
 
         /// <summary>
         /// 取可用程序集
@@ -23,7 +23,7 @@ namespace BrataNex
         /// <returns></returns>
         public DynamicAssembly GetAvailableAssembly(string typeName)
         {
-            foreach (var item in listTypes)
+            foreach (var item in listAssemblies)
             {
                 if (!item.HasType(typeName))
                     return item;
@@ -45,7 +45,7 @@ namespace BrataNex
                  Assembly = dynamicAssemblyBuilder,
                   Module = dynamicModuleBuilder,
             };
-            listTypes.Add(assembly);
+            listAssemblies.Add(assembly);
             return assembly;
         }
 
@@ -57,7 +57,7 @@ namespace BrataNex
         {
             lock (this)
             {
-                return string.Format("DynamicAssembly_{0}", listTypes.Count);
+                return string.Format("DynamicAssembly_{0}", listAssemblies.Count);
             }
         }
     }

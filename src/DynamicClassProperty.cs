@@ -31,21 +31,21 @@ namespace BrataNex
         /// <returns></returns>
         public override string ToString()
         {
-            StringBuilder buldAttributeString = new StringBuilder();
+            StringBuilder buildAttributeString = new StringBuilder();
             foreach (var item in Attributes)
             {
-                buldAttributeString.Append(item.ToString());
+                buildAttributeString.Append(item.ToString());
             }
             string typeName = new CSharpCodeProvider().GetTypeOutput(new CodeTypeReference(Type));
 
             if (Nullable && Type.IsValueType)
                 return Properties.Resources.PropertyTemplate
-                                           .Replace(ATTRIBUTES, buldAttributeString.ToString())
+                                           .Replace(ATTRIBUTES, buildAttributeString.ToString())
                                            .Replace(PROPERTYTYPE, string.Format("System.Nullable<{0}>", typeName))
                                            .Replace(PROPERTYNAME, Name);
 
             return Properties.Resources.PropertyTemplate
-                                       .Replace(ATTRIBUTES, buldAttributeString.ToString())
+                                       .Replace(ATTRIBUTES, buildAttributeString.ToString())
                                        .Replace(PROPERTYTYPE, typeName)
                                        .Replace(PROPERTYNAME, Name);
 

@@ -24,10 +24,10 @@ namespace BrataNex
             //RSA加密
             CspParameters param = new CspParameters();
             param.KeyContainerName = container;
-            using (RSACryptoServiceProvider ras = new RSACryptoServiceProvider(param))
+            using (RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(param))
             {
                 byte[] plaindata = Encoding.Default.GetBytes(content);//要加密的数据
-                byte[] encryptdata = ras.Encrypt(plaindata, false);
+                byte[] encryptdata = rsa.Encrypt(plaindata, false);
 
                 return Convert.ToBase64String(encryptdata);
             }
@@ -44,10 +44,10 @@ namespace BrataNex
             //RSA解密
             CspParameters param = new CspParameters();
             param.KeyContainerName = container;
-            using (RSACryptoServiceProvider ras = new RSACryptoServiceProvider(param))
+            using (RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(param))
             {
                 byte[] encryptdata = Convert.FromBase64String(content);
-                byte[] plaindata2 = ras.Decrypt(encryptdata, false);
+                byte[] plaindata2 = rsa.Decrypt(encryptdata, false);
                 string getString = Encoding.Default.GetString(plaindata2);
                 return getString;
             }
