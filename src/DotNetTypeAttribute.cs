@@ -56,7 +56,7 @@ namespace BrataNex
         /// </summary>
         private static void Install()
         {
-            ((object)eDataType.Object).TraversalFieldsInfo(delegate(FieldInfo fi, object val)
+            eDataType.Object.TraversalFieldsInfo(delegate(FieldInfo fi, object val)
             {
                 if (fi.FieldType.IsEnum == false)
                     return true;

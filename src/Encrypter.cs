@@ -47,9 +47,8 @@ namespace BrataNex
             using (RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(param))
             {
                 byte[] encryptdata = Convert.FromBase64String(content);
-                byte[] plaindata2 = rsa.Decrypt(encryptdata, false);
-                string getString = Encoding.Default.GetString(plaindata2);
-                return getString;
+                byte[] plaindata = rsa.Decrypt(encryptdata, false);
+                return Encoding.Default.GetString(plaindata);
             }
         }
 

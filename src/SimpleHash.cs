@@ -105,9 +105,7 @@ namespace BrataNex
             for (int i = 0; i < saltBytes.Length; i++)
                 hashWithSaltBytes[hashBytes.Length + i] = saltBytes[i];
             // Convert result into a base64-encoded string.
-            string hashValue = Convert.ToBase64String(hashWithSaltBytes);
-            // Return the result.
-            return hashValue;
+            return Convert.ToBase64String(hashWithSaltBytes);
         }
     }
 }

@@ -229,14 +229,13 @@ namespace BrataNex
 
         public override object Clone()
         {
-            object obj = base.Clone();
-            TaskGroup obj2 = obj as TaskGroup;
+            TaskGroup group = base.Clone() as TaskGroup;
             foreach (ITask item in this)
             {
                 // Children are cloned one by one and added to the copy.
-                obj2.Add(item.Clone() as ITask);
+                group.Add(item.Clone() as ITask);
             }
-            return obj;
+            return group;
         }
 
         #endregion
